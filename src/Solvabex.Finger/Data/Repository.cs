@@ -11,7 +11,7 @@ namespace Solvabex.Finger.Data
 {
     public static class Repository
     {
-        private static void ExecuteSQL(string command)
+        private static bool ExecuteSQL(string command)
         {
             try
             {
@@ -25,11 +25,13 @@ namespace Solvabex.Finger.Data
                         sc.Close();
                     }
                 }
+                return true;
 
             }
             catch (Exception ex)
             {
                 Extension.WriteLog("Repository: " + ex.Message, true);
+                return false;
             }
 
         }
@@ -88,8 +90,8 @@ namespace Solvabex.Finger.Data
 
             if (!string.IsNullOrWhiteSpace(result))
             {
-                ExecuteSQL(result);
-                LocalDB.UpdateSendedRecords(lstUnSended);
+                if (ExecuteSQL(result))
+                    LocalDB.UpdateSendedRecords(lstUnSended);
             }  
         }
     }
