@@ -43,9 +43,9 @@ namespace Solvabex.Finger.Tests
             return Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + arguments) { UseShellExecute = false, RedirectStandardOutput = true });
         }
 
-        private void StartErp()
+        private void StartErp(string reject = "")
         {
-            erp = Mono(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ErpServer.exe"), erpPort + " \"" + erpFile + "\"");
+            erp = Mono(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ErpServer.exe"), erpPort + " \"" + erpFile + "\" \"" + reject + "\"");
             erp.StandardOutput.ReadLine();
         }
 
@@ -71,7 +71,7 @@ namespace Solvabex.Finger.Tests
             foreach (string flag in flags)
                 settings += "<add key='" + flag + "' value='true'/>";
             File.WriteAllText(Path.Combine(app, "Solvabex.Finger.exe.config"), "<configuration><appSettings>" + settings + "</appSettings><connectionStrings>"
-                + "<add name='SAM.ERP' connectionString='Data Source=127.0.0.1," + erpPort + ";User ID=sa;Password=sa;Pooling=false;Connect Timeout=2'/></connectionStrings></configuration>");
+                + "<add name='SAM.ERP' connectionString='Data Source=127.0.0.1," + erpPort + ";User ID=sa;Password=sa;Connect Timeout=2'/></connectionStrings></configuration>");
             Process run = Mono(Path.Combine(app, "Solvabex.Finger.exe"), "");
             string output = run.StandardOutput.ReadToEnd();
             run.WaitForExit();
@@ -140,7 +140,7 @@ namespace Solvabex.Finger.Tests
             Device("TM88", TwoRecords);
             StartErp();
             Run("TM88", "127.0.0.1", "LogDataEnable");
-            Assert.Equal("------\n" + File.ReadAllText(erpFile) + "------\n", Log("DataLog"));
+            Assert.Equal("------\n" + File.ReadAllText(erpFile) + "\n------\n", Log("DataLog"));
         }
 
         [Fact]
@@ -152,6 +152,18 @@ namespace Solvabex.Finger.Tests
             StartErp();
             Run("TM88");
             Assert.Equal(3, SentInserts());
+        }
+
+        [Fact]
+        public void ARecordTheErpRejectsHoldsBackNoOther()
+        {
+            Device("TM88", TwoRecords);
+            StartErp("select 101,");
+            Assert.Contains("Repository:", Run("TM88"));
+            File.AppendAllText(Path.Combine(app, "TM88-127.0.0.1-4370.txt"), "103,1,2026-12-11 08:00\n");
+            Run("TM88");
+            Assert.Equal(2, SentInserts());
+            Assert.DoesNotContain("select 101,", File.ReadAllText(erpFile));
         }
 
         [Theory]

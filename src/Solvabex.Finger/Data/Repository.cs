@@ -90,8 +90,11 @@ namespace Solvabex.Finger.Data
 
             if (!string.IsNullOrWhiteSpace(result))
             {
-                if (ExecuteSQL(result))
-                    LocalDB.UpdateSendedRecords(lstUnSended);
+                foreach (InOutLog item in lstUnSended)
+                {
+                    if (ExecuteSQL(InsertDataScript(item)))
+                        LocalDB.UpdateSendedRecords(new List<InOutLog> { item });
+                }
             }  
         }
     }
