@@ -11,13 +11,13 @@ using Solvabex.Finger.Extensions;
 namespace Solvabex.Finger
 
 {
-    public class TM88Engine : Solvabex.Finger.Base.IProcess
+    public class TM88Engine : IProcess
     {
         private Assembly tm88DLL;
         private Type connectorType;
         private Object connector;
         private Device device;
-        public bool Initilize(Models.Device _device)
+        public bool Initilize(Device _device)
         {
             try
             {
