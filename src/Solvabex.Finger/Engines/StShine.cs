@@ -11,7 +11,7 @@ namespace Solvabex.Finger
 {
     public class StShineEngine : IProcess
     {
-        private Assembly eosClockDLL;
+        private Assembly stShineDLL;
         private Object connector;
         private Device device;
         public bool Initilize(Device _device)
@@ -25,7 +25,7 @@ namespace Solvabex.Finger
                     throw new Exception("StShine.dll not found in the execution directory");
                 }
 
-                eosClockDLL = Assembly.LoadFrom(dllPath);
+                stShineDLL = Assembly.LoadFrom(dllPath);
                 Extension.WriteLog("StShine.dll Load and Initialize Successful", true);
                 return true;
             }
@@ -41,7 +41,7 @@ namespace Solvabex.Finger
             try
             {
                 
-                Type cType = eosClockDLL.GetType("StShine.Connector");
+                Type cType = stShineDLL.GetType("StShine.Connector");
                 Object cobj = Activator.CreateInstance(cType, new object[] { device.IP, device.Port });
                 MethodInfo mGetNewLogs = cType.GetMethod("GetLogs");
                 Object result = mGetNewLogs.Invoke(cobj, null);
