@@ -44,8 +44,7 @@ namespace Solvabex.Finger
                 Type cType = stShineDLL.GetType("StShine.Connector");
                 Object cobj = Activator.CreateInstance(cType, new object[] { device.IP, device.Port });
                 MethodInfo mGetNewLogs = cType.GetMethod("GetLogs");
-                Object result = mGetNewLogs.Invoke(cobj, null);
-                List<Tuple<string, string>> resultObj = (List < Tuple < string, string >>) result;
+                List<Tuple<string, string>> resultObj = (List<Tuple<string, string>>)mGetNewLogs.Invoke(cobj, null);
                 if (resultObj != null && resultObj[0].Item1.Equals("Connection Error"))
                     throw new Exception("Connection to device failed, maybe network problem.");
 
